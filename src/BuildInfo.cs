@@ -1,4 +1,7 @@
 using System;
+using MelonLoader;
+
+[assembly: MelonInfo(typeof(SmartPistol.EnemyTargeter), SmartPistol.BuildInfo.Name, SmartPistol.BuildInfo.Version, SmartPistol.BuildInfo.Author, SmartPistol.BuildInfo.DownloadLink)]
 
 namespace SmartPistol
 {
