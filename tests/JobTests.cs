@@ -114,8 +114,9 @@ namespace SmartPistol.Tests
             SmartPistolController controller = PickUp(gun);
             AIBrain near = Host.SpawnEnemy("Near", new Vector3(2, 0, 6));
             AIBrain far = Host.SpawnEnemy("Far", new Vector3(-3, 0, 10));
-            EnemyTargeter.brains.AddRange(new[] { far, near });
-            foreach (AIBrain target in new[] { near, far })
+            AIBrain farther = Host.SpawnEnemy("Farther", new Vector3(0, 0, 14));
+            EnemyTargeter.brains.AddRange(new[] { far, near, farther });
+            foreach (AIBrain target in new[] { near, far, farther })
             {
                 gun.Fire();
                 Assert.Same(controller.modifyFirePoint, gun.firePointTransform);
