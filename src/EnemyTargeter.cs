@@ -133,16 +133,17 @@ namespace SmartPistol
         }
         public static AIBrain GetClosestAIBrain(Transform firePoint, float viewRange, float horHalfFov, float verHalfFov)
         {
+            // Enemies outside the aiming cone are left out of this shot but stay tracked.
+            List<AIBrain> inView = new List<AIBrain>(brains);
             foreach (var item in brains)
             {
-                Vector3 to = firePoint.position - item.transform.position;
+                Vector3 to = item.transform.position - firePoint.position;
                 Vector3 normalized = Vector3.ProjectOnPlane(to, firePoint.up).normalized;
                 Vector3 normalized2 = Vector3.ProjectOnPlane(to, firePoint.right).normalized;
-                float num = Vector3.Dot(normalized, firePoint.forward) * Rad2Deg;
-                float num2 = Vector3.Dot(normalized2, firePoint.forward) * Rad2Deg;
+                float num = (float)Math.Acos(Math.Clamp(Vector3.Dot(normalized, firePoint.forward), -1f, 1f)) * Rad2Deg;
+                float num2 = (float)Math.Acos(Math.Clamp(Vector3.Dot(normalized2, firePoint.forward), -1f, 1f)) * Rad2Deg;
                 if (num > horHalfFov || num2 > verHalfFov)
-                    if (!brains.Contains(item))
-                        brains.Remove(item);
+                    inView.Remove(item);
             }
 
 
@@ -150,7 +151,7 @@ namespace SmartPistol
             // transform; null when no entry qualifies.
             AIBrain result = null;
             float num3 = float.PositiveInfinity;
-            foreach (var item in brains)
+            foreach (var item in inView)
             {
                 if (!item || !item.behaviour || item.isDead) // if ai is dead or null, skip!
                     continue;

@@ -23,7 +23,7 @@ namespace SmartPistol
         public Gun gun;
         public TextMeshProUGUI tmp;
 
-        private int lastAmmoCount; 
+        private int lastAmmoCount = -1;
 
         public List<MeshRenderer> individualBullets = new List<MeshRenderer>();
 
@@ -99,8 +99,8 @@ namespace SmartPistol
             if (gun.cartridgeState == Gun.CartridgeStates.UNSPENT)
                 ammoCount++;
             
-            // lastAmmoCount starts at 0, matching the "0" set in Start, so repainting happens only
-            // when the count changes.
+            // lastAmmoCount starts at -1, so the first update paints even an empty gun; after that
+            // repainting happens only when the count changes.
             if (ammoCount == lastAmmoCount)
                 return;
 

@@ -115,7 +115,10 @@ namespace SmartPistol.Tests
             AIBrain near = Host.SpawnEnemy("Near", new Vector3(2, 0, 6));
             AIBrain far = Host.SpawnEnemy("Far", new Vector3(-3, 0, 10));
             AIBrain farther = Host.SpawnEnemy("Farther", new Vector3(0, 0, 14));
-            EnemyTargeter.brains.AddRange(new[] { far, near, farther });
+            // Nearer than the targets but outside the aiming cone: behind, and high above.
+            AIBrain behind = Host.SpawnEnemy("Behind", new Vector3(1, 0, -3));
+            AIBrain above = Host.SpawnEnemy("Above", new Vector3(0, 10, 3));
+            EnemyTargeter.brains.AddRange(new[] { far, behind, near, above, farther });
             foreach (AIBrain target in new[] { near, far, farther })
             {
                 gun.Fire();
@@ -125,6 +128,7 @@ namespace SmartPistol.Tests
                 target.isDead = true;
             }
             Assert.Null(EnemyTargeter.GetClosestAIBrain(controller.originalFirePoint, 15, 45, 45));
+            Assert.Contains(behind, EnemyTargeter.brains);
             gun.Fire();
             Assert.Same(controller.originalFirePoint, gun.firePointTransform);
 
