@@ -138,11 +138,11 @@ namespace SmartPistol
             foreach (var item in brains)
             {
                 Vector3 to = item.transform.position - firePoint.position;
-                Vector3 normalized = Vector3.ProjectOnPlane(to, firePoint.up).normalized;
-                Vector3 normalized2 = Vector3.ProjectOnPlane(to, firePoint.right).normalized;
-                float num = (float)Math.Acos(Math.Clamp(Vector3.Dot(normalized, firePoint.forward), -1f, 1f)) * Rad2Deg;
-                float num2 = (float)Math.Acos(Math.Clamp(Vector3.Dot(normalized2, firePoint.forward), -1f, 1f)) * Rad2Deg;
-                if (num > horHalfFov || num2 > verHalfFov)
+                Vector3 horDir = Vector3.ProjectOnPlane(to, firePoint.up).normalized;
+                Vector3 verDir = Vector3.ProjectOnPlane(to, firePoint.right).normalized;
+                float horAngle = (float)Math.Acos(Math.Clamp(Vector3.Dot(horDir, firePoint.forward), -1f, 1f)) * Rad2Deg;
+                float verAngle = (float)Math.Acos(Math.Clamp(Vector3.Dot(verDir, firePoint.forward), -1f, 1f)) * Rad2Deg;
+                if (horAngle > horHalfFov || verAngle > verHalfFov)
                     inView.Remove(item);
             }
 
@@ -150,16 +150,16 @@ namespace SmartPistol
             // Distance runs from the player, not the fire point, to each enemy's behaviour
             // transform; null when no entry qualifies.
             AIBrain result = null;
-            float num3 = float.PositiveInfinity;
+            float minDistance = float.PositiveInfinity;
             foreach (var item in inView)
             {
                 if (!item || !item.behaviour || item.isDead) // if ai is dead or null, skip!
                     continue;
-                float num4 = Vector3.Distance(item.behaviour.transform.position, BoneworksModdingToolkit.Player.FindPlayer().transform.position);
-                if (num4 < num3)
+                float distance = Vector3.Distance(item.behaviour.transform.position, BoneworksModdingToolkit.Player.FindPlayer().transform.position);
+                if (distance < minDistance)
                 {
                     result = item;
-                    num3 = num4;
+                    minDistance = distance;
                 }
             }
             return result;
