@@ -76,14 +76,14 @@ namespace SmartPistol
         /// </summary>
         private void OnGrab(GameObject obj)
         {
-            Rigidbody component = obj.GetComponentInParent<Rigidbody>();
-            if (!component)
+            Rigidbody body = obj.GetComponentInParent<Rigidbody>();
+            if (!body)
                 return;
-            if (component.name.Contains("Smart Pistol Mk6") && !component.name.Contains("Mag"))
+            if (body.name.Contains("Smart Pistol Mk6") && !body.name.Contains("Mag"))
             {
-                GameObject gameObject = component.gameObject;
-                if (!gameObject.GetComponent<SmartPistolController>())
-                    gameObject.AddComponent<SmartPistolController>();
+                GameObject pistol = body.gameObject;
+                if (!pistol.GetComponent<SmartPistolController>())
+                    pistol.AddComponent<SmartPistolController>();
             }
         }
 
@@ -110,10 +110,10 @@ namespace SmartPistol
         /// </summary>
         public static void FirePrefix(Gun __instance)
         {
-            SmartPistolController SmartPistolController = __instance.GetComponent<SmartPistolController>();
-            if (!SmartPistolController)
+            SmartPistolController controller = __instance.GetComponent<SmartPistolController>();
+            if (!controller)
                 return;
-            AIBrain brain = GetClosestAIBrain(SmartPistolController.originalFirePoint, 15f, 45f, 45f);
+            AIBrain brain = GetClosestAIBrain(controller.originalFirePoint, 15f, 45f, 45f);
             if (brain)
             {
                 Muscle targetMuscle = null;
@@ -122,14 +122,14 @@ namespace SmartPistol
                     if (item.name.Contains("Head")) targetMuscle = item;
                 if (targetMuscle == null)
                 {
-                    __instance.firePointTransform = SmartPistolController.originalFirePoint;
+                    __instance.firePointTransform = controller.originalFirePoint;
                     return;
                 }
-                __instance.firePointTransform = SmartPistolController.modifyFirePoint;
+                __instance.firePointTransform = controller.modifyFirePoint;
                 __instance.firePointTransform.LookAt(targetMuscle.target.transform);
             }
             else
-                __instance.firePointTransform = SmartPistolController.originalFirePoint;
+                __instance.firePointTransform = controller.originalFirePoint;
         }
         public static AIBrain GetClosestAIBrain(Transform firePoint, float viewRange, float horHalfFov, float verHalfFov)
         {
